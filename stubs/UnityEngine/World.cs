@@ -111,8 +111,7 @@ namespace UnityEngine
 		{
 			if (obj == null) return;
 			obj.destroyed = true;
-			var go = obj as GameObject;
-			if (go != null)
+			if (obj is GameObject go)
 				foreach (GameObject member in Subtree(go))
 				{
 					member.destroyed = true;
@@ -126,14 +125,13 @@ namespace UnityEngine
 		{
 			foreach (Object obj in dying.ToArray())
 			{
-				var go = obj as GameObject;
-				var component = obj as Component;
-				if (component != null)
+				if (obj is Component component)
 				{
 					Disable(component);
 					component.gameObject.components.Remove(component);
 					continue;
 				}
+				var go = (GameObject)obj;
 				foreach (GameObject member in Subtree(go))
 				{
 					foreach (Component c in member.components) Disable(c);
