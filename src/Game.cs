@@ -704,7 +704,7 @@ public class Game : SingletonBehaviour<Game> {
 		SingletonBehaviour<GameUI>.Instance.lockEscapeKey = true;
 		DalrilinOverlay.Dim(status);
 		SingletonBehaviour<SummaryUI>.Instance.SetFailed(isFailed);
-		SingletonBehaviour<SummaryUI>.Instance.score.text = scoreText.text;
+		SingletonBehaviour<SummaryUI>.Instance.score.text = score.ToString();
 		// Elapsed time as mm:ss, e.g. 125 s -> "02:05".
 		SingletonBehaviour<SummaryUI>.Instance.time.text = ((int)(time / 60)).ToString().PadLeft(2, '0') + ":" + ((int)time % 60).ToString().PadLeft(2, '0');
 		if (isFailed) {

@@ -154,4 +154,111 @@ public class JobTests : SceneTest
 		Wait(2f);
 		Assert.Contains("text result \"Level failed\"", Show());
 	}
+
+	// One colour: a pair at the top left, which one shot clears.
+	static readonly string pair = Level("00------");
+
+	static void WinTheLevel()
+	{
+		Click(-1.86f, 3.95f);
+		Wait(2f);
+	}
+
+	[Fact]
+	public void ClearingTheBoardOpensTheSummaryAndSavesTheNextLevelWhichWrapsPastTheLast()
+	{
+		Start();
+		Play(pair, pair);
+		WinTheLevel();
+		string screen = Show();
+		Assert.Contains("text result \"Level completed\"", screen);
+		Assert.Contains("text summary score \"10\"", screen);
+		Assert.Matches("text time \"00:0[12]\"", screen);
+		Assert.Contains("sound: Victory", console.ToString());
+		Assert.Equal(2, PlayerPrefs.GetInt("Level"));
+
+		Run("click next", "wait 0.5");
+		WinTheLevel();
+		Run("click menu", "wait 0.5", "click play", "wait 0.5");
+		Assert.Contains("text level \"1/2\"", Show());
+		Assert.Equal(1, PlayerPrefs.GetInt("Level"));
+	}
+
+	[Fact]
+	public void TheSummaryPlaysTheNextLevelReplaysOrGoesToTheMenu()
+	{
+		Start();
+		Play(pair, pair, pair);
+		WinTheLevel();
+		Run("click next", "wait 0.5");
+		Assert.Contains("text level \"2/3\"", Show());
+		WinTheLevel();
+		Run("click restart", "wait 0.5");
+		Assert.Contains("text level \"2/3\"", Show());
+		WinTheLevel();
+		Run("click menu", "wait 0.5");
+		Assert.Contains("sprite play play", Show());
+		Run("click play", "wait 0.5");
+		WinTheLevel();
+		Run("key escape", "wait 0.5");
+		Assert.Contains("sprite play play", Show());
+	}
+
+	[Fact]
+	public void BackOrEscapeFoldsTheGameAwayAndTheMenuButtonFadesToTheMenu()
+	{
+		Start();
+		Play(pairs);
+		Run("click back", "wait 0.5");
+		Assert.Contains("sprite play play", Show());
+		Assert.DoesNotContain("ball_red", Show());
+		Run("click play", "wait 0.5", "key escape", "wait 0.5");
+		Assert.Contains("sprite play play", Show());
+		Run("click play", "wait 0.5", "click menu", "wait 0.1");
+		Assert.True(Game.levelText.color.a < 1);
+		Run("wait 0.5");
+		Assert.Contains("sprite play play", Show());
+		Assert.False(Game.gameObject.activeSelf);
+		Assert.Equal(1f, Game.levelText.color.a);
+	}
+
+	[Fact]
+	public void TheTutorialStepsThroughItsHintsDuringTheFirstLevel()
+	{
+		Start(firstRun: true);
+		Run("wait 0.5", "click continue", "wait 1", "click 3 -6", "wait 1.5");
+		Assert.DoesNotContain("tutorial text", Show());
+		Game.levels = new[] { new TextAsset(pairs) };
+		Run("click play", "wait 1.5");
+		Assert.Contains("text tutorial text \"Three or more", Show());
+		Assert.Contains("text level \"1/1\"", Show());
+		Assert.Contains(Balls, b => b.transform.localScale.x < 1);
+		Run("click continue", "wait 1", "click 3 -6", "wait 1.5");
+		Assert.Contains("text tutorial text \"Tap the next ball", Show());
+		Run("click continue", "wait 1", "click 3 -6", "wait 1.5");
+		Assert.Contains("text tutorial text \"Press the back button", Show());
+		Run("click continue", "wait 0.4");
+		Assert.DoesNotContain("tutorial text", Show());
+		Assert.True(Game.backButton.transform.localScale.x < 1);
+		Click(0, 2);
+		Assert.DoesNotContain("sound: Shoot", console.ToString());
+		Run("click back", "wait 1", "click help", "wait 0.5");
+		Assert.Contains("text tutorial text \"Tap above the shooter", Show());
+	}
+
+	[Fact]
+	public void LabelsAreLocalizedOnStartAndAnUnknownKeyIsLoggedAndLeftEmpty()
+	{
+		Start();
+		var label = new GameObject("unknown").AddComponent<tk2dTextMesh>();
+		label.font = new tk2dFontData();
+		label.gameObject.AddComponent<tk2dTextMeshLocalizer>().key = "NoSuchKey";
+		Player.Step();
+		Assert.Contains("text play label \"Play\"", Show());
+		Assert.Equal("", label.text);
+		var title = Player.Objects.Single(go => go.name == "title").GetComponent<tk2dTextMesh>();
+		Assert.Equal(0.7f, title.scale.x, 4);
+		using (var log = new System.IO.StreamReader(new System.IO.FileStream("Player.log", System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite)))
+			Assert.Contains("STRING DOESN'T EXIST: ( NoSuchKey )", log.ReadToEnd());
+	}
 }
