@@ -178,6 +178,7 @@ public class JobTests : SceneTest
 		Assert.Equal(2, PlayerPrefs.GetInt("Level"));
 
 		Run("click next", "wait 0.5");
+		Assert.Equal(Color.white, Game.levelText.color);
 		WinTheLevel();
 		Run("click menu", "wait 0.5", "click play", "wait 0.5");
 		Assert.Contains("text level \"1/2\"", Show());
@@ -209,10 +210,15 @@ public class JobTests : SceneTest
 	{
 		Start();
 		Play(pairs);
-		Run("click back", "wait 0.5");
+		Click(-1.86f, 3.95f);
+		Run("wait 1", "click back", "wait 0.5");
 		Assert.Contains("sprite play play", Show());
 		Assert.DoesNotContain("ball_red", Show());
-		Run("click play", "wait 0.5", "key escape", "wait 0.5");
+		// What was still falling or floating is gone with the level.
+		Run("click play", "wait 0.5");
+		Assert.DoesNotContain("FloatingText", Show());
+		Assert.Equal(5 + 2, Balls.Length);
+		Run("key escape", "wait 0.5");
 		Assert.Contains("sprite play play", Show());
 		Run("click play", "wait 0.5", "click menu", "wait 0.1");
 		Assert.True(Game.levelText.color.a < 1);
