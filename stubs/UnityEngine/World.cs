@@ -60,7 +60,7 @@ namespace UnityEngine
 		{
 			if (!component.enabledCalled) return;
 			component.enabledCalled = false;
-			foreach (Coroutine co in coroutines.Where(c => c.owner == component)) co.done = true;
+			foreach (Coroutine co in coroutines.Where(c => ReferenceEquals(c.owner, component))) co.done = true;
 			Send(component, "OnDisable");
 		}
 
@@ -123,23 +123,27 @@ namespace UnityEngine
 		/// <summary>Ends the frame: destroyed objects get OnDisable, then leave the scene.</summary>
 		static void Bury()
 		{
-			foreach (Object obj in dying.ToArray())
+			while (dying.Count > 0)
 			{
-				if (obj is Component component)
+				Object[] batch = dying.ToArray();
+				dying.Clear();
+				foreach (Object obj in batch)
 				{
-					Disable(component);
-					component.gameObject.components.Remove(component);
-					continue;
+					if (obj is Component component)
+					{
+						Disable(component);
+						component.gameObject.components.Remove(component);
+						continue;
+					}
+					var go = (GameObject)obj;
+					foreach (GameObject member in Subtree(go))
+					{
+						foreach (Component c in member.components) Disable(c);
+						objects.Remove(member);
+					}
+					if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
 				}
-				var go = (GameObject)obj;
-				foreach (GameObject member in Subtree(go))
-				{
-					foreach (Component c in member.components) Disable(c);
-					objects.Remove(member);
-				}
-				if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
 			}
-			dying.Clear();
 			coroutines.RemoveAll(c => c.done);
 		}
 
