@@ -239,15 +239,18 @@ public class JobTests : SceneTest
 		Assert.Contains("text tutorial text \"Three or more", Show());
 		Assert.Contains("text level \"1/1\"", Show());
 		Assert.Contains(Balls, b => b.transform.localScale.x < 1);
-		Run("click continue", "wait 1", "click 3 -6", "wait 1.5");
+		Click(-1.86f, 3.95f);
+		Run("wait 2", "click continue", "wait 1", "click 3 -6", "wait 1.5");
 		Assert.Contains("text tutorial text \"Tap the next ball", Show());
+		Click(-1, 2);
+		Assert.Equal(2, console.ToString().Split("sound: Shoot").Length - 1);
 		Run("click continue", "wait 1", "click 3 -6", "wait 1.5");
 		Assert.Contains("text tutorial text \"Press the back button", Show());
 		Run("click continue", "wait 0.4");
 		Assert.DoesNotContain("tutorial text", Show());
 		Assert.True(Game.backButton.transform.localScale.x < 1);
 		Click(0, 2);
-		Assert.DoesNotContain("sound: Shoot", console.ToString());
+		Assert.Equal(2, console.ToString().Split("sound: Shoot").Length - 1);
 		Run("click back", "wait 1", "click help", "wait 0.5");
 		Assert.Contains("text tutorial text \"Tap above the shooter", Show());
 	}

@@ -19,7 +19,10 @@ namespace UnityEngine
 		internal static double now;
 		static double fixedBacklog;
 
-		/// <summary>Calls a message method of any access declared on the component's class or a base class.</summary>
+		/// <summary>
+		/// Calls a message method of any access declared on the component's class or a base class;
+		/// an exception it throws is logged and ends only that call.
+		/// </summary>
 		static void Send(Component component, string message)
 		{
 			var key = (component.GetType(), message);
@@ -30,7 +33,9 @@ namespace UnityEngine
 					method = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
 				messages[key] = method;
 			}
-			if (method != null) method.Invoke(component, null);
+			if (method == null) return;
+			try { method.Invoke(component, null); }
+			catch (TargetInvocationException e) { Debug.LogError(e.InnerException); }
 		}
 
 		static IEnumerable<GameObject> Subtree(GameObject root)
@@ -85,9 +90,13 @@ namespace UnityEngine
 			return co;
 		}
 
+		/// <summary>Runs a coroutine to its next yield; one that throws is logged and ends there.</summary>
 		static void Advance(Coroutine co)
 		{
-			if (!co.routine.MoveNext())
+			bool more = false;
+			try { more = co.routine.MoveNext(); }
+			catch (Exception e) { Debug.LogError(e); }
+			if (!more)
 			{
 				co.done = true;
 				return;
