@@ -25,6 +25,10 @@ public class DalrilinAudio : SingletonBehaviour<DalrilinAudio>
     static List<AudioSource> soundSources = new List<AudioSource>();
     static List<AudioSource> voiceSources = new List<AudioSource>();
     /// <summary>
+    /// Per-call volume factor of each effect, at its index in soundSources.
+    /// </summary>
+    static List<float> soundCallVolumes = new List<float>();
+    /// <summary>
     /// Runtime-only kill switch for effects; not saved and not applied to music or voice.
     /// </summary>
     public static bool SoundEffectsOn = true;
@@ -79,7 +83,7 @@ public class DalrilinAudio : SingletonBehaviour<DalrilinAudio>
         set {
             PlayerPrefs.SetFloat("DalrilinAudio:SoundVolume", value);
             for (int i = 0; i < soundSources.Count; i++) {
-                soundSources[i].volume = value;
+                soundSources[i].volume = value * soundCallVolumes[i];
             }
         }
     }
@@ -128,6 +132,7 @@ public class DalrilinAudio : SingletonBehaviour<DalrilinAudio>
         source.Play();
 
         soundSources.Add(source);
+        soundCallVolumes.Add(volume);
 
         return source;
     }
@@ -160,7 +165,7 @@ public class DalrilinAudio : SingletonBehaviour<DalrilinAudio>
         foreach (var source in musicSources) {
             // Throws for an unknown name even when no music is playing, as the lookup runs per
             // source.
-            if (source.clip == DalrilinAudio.Instance.musicClips[name]) {
+            if (source.clip == DalrilinAudio.Instance.musicClips[name] && source.isPlaying) {
                 return true;
             }
         }
@@ -230,6 +235,7 @@ public class DalrilinAudio : SingletonBehaviour<DalrilinAudio>
                 if (!soundSources[i].isPlaying) {
                     Destroy(soundSources[i]);
                     soundSources.RemoveAt(i);
+                    soundCallVolumes.RemoveAt(i);
                     i--;
                 }
             }

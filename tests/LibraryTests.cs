@@ -14,6 +14,7 @@ public class LibraryTests : SceneTest
 		audio.autoDestroyInterval = 1f;
 		audio.soundList.Add(new AudioClip("Hit", 0.1f));
 		audio.musicList.Add(new AudioClip("tune", 5f));
+		audio.musicList.Add(new AudioClip("jingle", 0.1f));
 		go.SetActive(true);
 		DalrilinAudio.SoundEffectsOn = true;
 		DalrilinAudio.Sound = true;
@@ -23,6 +24,9 @@ public class LibraryTests : SceneTest
 		Assert.Equal(0.4f, hit.volume, 4);
 		Assert.True(tune.mute);
 		Assert.True(DalrilinAudio.IsMusicPlaying("tune"));
+		DalrilinAudio.PlayMusic("jingle").loop = false;
+		for (int i = 0; i < 10; i++) Player.Step();
+		Assert.False(DalrilinAudio.IsMusicPlaying("jingle"));
 
 		DalrilinAudio.Sound = false;
 		DalrilinAudio.Music = true;
