@@ -76,6 +76,7 @@ public class Game : SingletonBehaviour<Game> {
 		}
 	}
 	bool gameOver = false;
+	int level;
 	int shots = 0;
 	int score = 0;
 
@@ -99,7 +100,6 @@ public class Game : SingletonBehaviour<Game> {
 	}
 
 	void OnEnable() {
-		int level;
         if (tutorialPanel.activeSelf)
         {
             this.isTutorialEnabled = true;
@@ -414,7 +414,9 @@ public class Game : SingletonBehaviour<Game> {
 				shots = 0;
 				SpawnNewRow();
 			}
-			canShoot = true;
+			// The new row may have pushed a ball past the last row, which ends the game too.
+			if (gameOver) StartCoroutine(LevelEndCoroutine(gameOver));
+			else canShoot = true;
 		}
 	}
 
@@ -713,9 +715,9 @@ public class Game : SingletonBehaviour<Game> {
 		} else {
 			DalrilinAudio.Play("Victory");
 			SingletonBehaviour<SummaryUI>.Instance.level.text = LocalizationManager.Instance.getString("LevelCompleted");
-			// Progress advances from the saved value, not the level played, so replaying in
-			// tutorial still adds one.
-			PlayerPrefs.SetInt("Level", PlayerPrefs.GetInt("Level", 1) + 1);
+			// Progress advances past the level played, but never back below the saved value, so
+			// replaying level 1 in the tutorial keeps it.
+			PlayerPrefs.SetInt("Level", System.Math.Max(PlayerPrefs.GetInt("Level", 1), level + 1));
 		}
 		DalrilinOverlay.Undim(status);
 		SingletonBehaviour<GameUI>.Instance.gameObject.SetActive(false);

@@ -153,6 +153,14 @@ public class JobTests : SceneTest
 		Click(-1.86f, 3.95f);
 		Wait(2f);
 		Assert.Contains("text result \"Level failed\"", Show());
+
+		// A new row that pushes a ball past the last row loses at once.
+		Run("click menu", "wait 0.5");
+		Game.shotsToSpawn = 1;
+		Play("0-------\n1------");
+		Click(2f, 4f);
+		Wait(2f);
+		Assert.Contains("text result \"Level failed\"", Show());
 	}
 
 	// One colour: a pair at the top left, which one shot clears.
