@@ -703,27 +703,27 @@ public class Game : SingletonBehaviour<Game> {
 
 #region Coroutines
 	IEnumerator LevelEndCoroutine(bool isFailed) {
-		SingletonBehaviour<GameUI>.Instance.lockEscapeKey = true;
+		GameUI.Instance.lockEscapeKey = true;
 		DalrilinOverlay.Dim(status);
-		SingletonBehaviour<SummaryUI>.Instance.SetFailed(isFailed);
-		SingletonBehaviour<SummaryUI>.Instance.score.text = score.ToString();
+		SummaryUI.Instance.SetFailed(isFailed);
+		SummaryUI.Instance.score.text = score.ToString();
 		// Elapsed time as mm:ss, e.g. 125 s -> "02:05".
-		SingletonBehaviour<SummaryUI>.Instance.time.text = ((int)(time / 60)).ToString().PadLeft(2, '0') + ":" + ((int)time % 60).ToString().PadLeft(2, '0');
+		SummaryUI.Instance.time.text = ((int)(time / 60)).ToString().PadLeft(2, '0') + ":" + ((int)time % 60).ToString().PadLeft(2, '0');
 		if (isFailed) {
-			SingletonBehaviour<SummaryUI>.Instance.level.text = LocalizationManager.Instance.getString("LevelFailed");
+			SummaryUI.Instance.level.text = LocalizationManager.Instance.getString("LevelFailed");
 			DalrilinAudio.Play("GameOver");
 		} else {
 			DalrilinAudio.Play("Victory");
-			SingletonBehaviour<SummaryUI>.Instance.level.text = LocalizationManager.Instance.getString("LevelCompleted");
+			SummaryUI.Instance.level.text = LocalizationManager.Instance.getString("LevelCompleted");
 			// Progress advances past the level played, but never back below the saved value, so
 			// replaying level 1 in the tutorial keeps it.
 			PlayerPrefs.SetInt("Level", System.Math.Max(PlayerPrefs.GetInt("Level", 1), level + 1));
 		}
 		DalrilinOverlay.Undim(status);
-		SingletonBehaviour<GameUI>.Instance.gameObject.SetActive(false);
-		SingletonBehaviour<GameUI>.Instance.transform.localScale = Vector3.one;
-		SingletonBehaviour<SummaryUI>.Instance.gameObject.SetActive(true);
-        yield return DalrilinAnimate.Tween(SingletonBehaviour<SummaryUI>.Instance.transform, new Vector3(0, 1, 1), Vector3.one, CurveType.Deceleration, 0.25f);
+		GameUI.Instance.gameObject.SetActive(false);
+		GameUI.Instance.transform.localScale = Vector3.one;
+		SummaryUI.Instance.gameObject.SetActive(true);
+        yield return DalrilinAnimate.Tween(SummaryUI.Instance.transform, new Vector3(0, 1, 1), Vector3.one, CurveType.Deceleration, 0.25f);
 		yield break;
 	}
 #endregion

@@ -44,7 +44,7 @@ public class GameUI : SingletonBehaviour<GameUI>
         }
 
         // Unlocked on each entry because the level end screen leaves it locked.
-        SingletonBehaviour<GameUI>.Instance.lockEscapeKey = false;
+        GameUI.Instance.lockEscapeKey = false;
         // Handlers are added on enable and removed on disable so repeated activations do not stack
         // them.
         menu.OnClick += MenuOnClick;
@@ -88,20 +88,20 @@ public class GameUI : SingletonBehaviour<GameUI>
 
     private void MenuOnClick()
     {
-        DalrilinOverlay.FadeOut(SingletonBehaviour<GameUI>.Instance.gameObject);
-        DalrilinOverlay.FadeIn(SingletonBehaviour<MenuUI>.Instance.gameObject);
+        DalrilinOverlay.FadeOut(GameUI.Instance.gameObject);
+        DalrilinOverlay.FadeIn(MenuUI.Instance.gameObject);
     }
 
     IEnumerator BackCoroutine()
     {
         // Locked during the transition so a second Escape cannot start another one.
         lockEscapeKey = true;
-        yield return DalrilinAnimate.Tween(SingletonBehaviour<GameUI>.Instance.transform, Vector3.one, new Vector3(0, 1, 1), CurveType.Acceleration, 0.25f);
+        yield return DalrilinAnimate.Tween(GameUI.Instance.transform, Vector3.one, new Vector3(0, 1, 1), CurveType.Acceleration, 0.25f);
         // Deactivating this object also fires Game.OnDisable, which clears the level.
-        SingletonBehaviour<GameUI>.Instance.gameObject.SetActive(false);
-        SingletonBehaviour<GameUI>.Instance.transform.localScale = Vector3.one;
-        SingletonBehaviour<MenuUI>.Instance.gameObject.SetActive(true);
-        yield return DalrilinAnimate.Tween(SingletonBehaviour<MenuUI>.Instance.transform, new Vector3(0, 1, 1), Vector3.one, CurveType.Deceleration, 0.25f);
+        GameUI.Instance.gameObject.SetActive(false);
+        GameUI.Instance.transform.localScale = Vector3.one;
+        MenuUI.Instance.gameObject.SetActive(true);
+        yield return DalrilinAnimate.Tween(MenuUI.Instance.transform, new Vector3(0, 1, 1), Vector3.one, CurveType.Deceleration, 0.25f);
         lockEscapeKey = false;
     }
 

@@ -101,11 +101,11 @@ public class MenuUI : SingletonBehaviour<MenuUI> {
 
     IEnumerator PlayCoroutine() {
         lockEscapeKey = true;
-        yield return DalrilinAnimate.Tween(SingletonBehaviour<MenuUI>.Instance.transform, Vector3.one, new Vector3(0, 1, 1), CurveType.Acceleration, 0.25f);
-        SingletonBehaviour<MenuUI>.Instance.gameObject.SetActive(false);
-        SingletonBehaviour<MenuUI>.Instance.transform.localScale = Vector3.one;
+        yield return DalrilinAnimate.Tween(MenuUI.Instance.transform, Vector3.one, new Vector3(0, 1, 1), CurveType.Acceleration, 0.25f);
+        MenuUI.Instance.gameObject.SetActive(false);
+        MenuUI.Instance.transform.localScale = Vector3.one;
         // Activating the game screen triggers Game.OnEnable, which loads the saved level.
-        SingletonBehaviour<GameUI>.Instance.gameObject.SetActive(true);
+        GameUI.Instance.gameObject.SetActive(true);
         lockEscapeKey = false;
     }
 

@@ -19,11 +19,11 @@ public class TutorialManager: MonoBehaviour{
 		currentTutTextKey = 1;
 		tutorialText.text = LocalizationManager.Instance.getString("tut" + currentTutTextKey);
 		continueButton.OnClick += OnContinueButtonClick;
-		SingletonBehaviour<MenuUI>.Instance.lockEscapeKey = true;
+		MenuUI.Instance.lockEscapeKey = true;
 	}
 	void OnDisable(){
 		continueButton.OnClick -= OnContinueButtonClick;
-		SingletonBehaviour<MenuUI>.Instance.lockEscapeKey = false;
+		MenuUI.Instance.lockEscapeKey = false;
 		hasGameStarted = false;
 		currentTutTextKey = 0;
 		isAnimating = false;
