@@ -654,7 +654,7 @@ public class Game : SingletonBehaviour<Game> {
     /// </summary>
     private void SpawnNewRow() {
 		// Height above the top row where new balls appear before sliding into place.
-		const float soundOffset = 1.073871f;
+		const float spawnHeight = 1.073871f;
 		DalrilinAudio.Play("AddRow");
 		List<Ball> newLine = new List<Ball>();
 		// Uses row 1 as the width template for the new row; the grid must hold at least two rows.
@@ -662,7 +662,7 @@ public class Game : SingletonBehaviour<Game> {
 			Ball ball = GetRandBall();
 			Vector3 position = initialPosition.position;
             position.x += i * ballRadius * 2;
-			position.y += soundOffset;
+			position.y += spawnHeight;
             // The new row copies row 1's parity shift.
             if (grid[1].Count % 2 == 1) position.x += ballRadius;
 			ball.transform.position = position;
