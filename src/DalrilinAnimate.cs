@@ -95,7 +95,7 @@ public class DalrilinAnimate : MonoBehaviour
 		T component = gameobject.GetComponent<T>();
 		if (component == null)
 		{
-			component = (T)gameobject.AddComponent<T>();
+			component = gameobject.AddComponent<T>();
 		}
 		return component;
 	}

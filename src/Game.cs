@@ -248,7 +248,7 @@ public class Game : SingletonBehaviour<Game> {
 			else if (level[i] == '\n') grid.Add(new List<Ball>());
 			else if (level[i] >= '0' && level[i] <= '9') {
 				// Subtracting 48 turns the digit character into its value, e.g. '3' -> 3.
-				int v = (int)level[i] - 48;
+				int v = level[i] - 48;
                 Ball newBall = ballPrefabs[v].Clone();
                 newBall.transform.parent = ballContainer;
                 grid[grid.Count - 1].Add(newBall);

@@ -108,7 +108,7 @@ public class LocalizationManager : MonoBehaviour {
 			{
 				// Every properties/entry element needs a key attribute; a duplicate key keeps the
 				// last entry's text.
-				data[childrenNode.Attributes.GetNamedItem("key").Value] = childrenNode.InnerText.ToString();
+				data[childrenNode.Attributes.GetNamedItem("key").Value] = childrenNode.InnerText;
 			}
 		}
 }

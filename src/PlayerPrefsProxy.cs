@@ -12,7 +12,7 @@ public static class PlayerPrefsProxy
     /// </summary>
     public static bool GetBool(string key)
     {
-        return PlayerPrefs.GetInt(key) == 1 ? true : false;
+        return PlayerPrefs.GetInt(key) == 1;
     }
 
     /// <summary>

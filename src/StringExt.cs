@@ -22,17 +22,13 @@ public static class StringExt
     public static string ToBase64(this string self)
     {
         byte[] enc_bytes = System.Text.Encoding.UTF8.GetBytes(self);
-        string ret = Convert.ToBase64String(enc_bytes);
-
-        return ret;
+        return Convert.ToBase64String(enc_bytes);
     }
     public static string FromBase64(this string self)
     {
         // Throws FormatException on input that is not valid Base64.
         byte[] dec_bytes = Convert.FromBase64String(self);
-        string ret = System.Text.Encoding.UTF8.GetString(dec_bytes, 0, dec_bytes.Length);
-
-        return ret;
+        return System.Text.Encoding.UTF8.GetString(dec_bytes, 0, dec_bytes.Length);
     }
 
     public static string ToSHA1(this string self)
