@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Library jobs that the game does not itself run.</summary>
+/// <summary>Library code that the game does not itself run.</summary>
 public class LibraryTests : SceneTest
 {
 	[Fact]

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rules of the grid and the screens that the jobs rest on.</summary>
+/// <summary>The rules of the grid and the screens that play rests on.</summary>
 public class RuleTests : SceneTest
 {
 	static Ball At(float x, float y)

@@ -2,8 +2,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The jobs of the start, through the scene that example/ builds and the player's input.</summary>
-public class JobTests : SceneTest
+/// <summary>What a player does from the start, through the scene that example/ builds and the player's input.</summary>
+public class PlayTests : SceneTest
 {
 	// One colour: a pair hanging at the top left, a pair at the top right, and a ball on its own.
 	static readonly string pairs = Level("00----00", "-------", "--------", "-------", "-------0");
