@@ -457,9 +457,9 @@ public class Game : SingletonBehaviour<Game> {
 	}
 
 	/// <summary>
-	/// Determines whether this instance is slot empty the specified slot.
+	/// Determines whether the specified slot is in the grid and holds no ball.
 	/// </summary>
-	/// <returns><c>true</c> if this instance is slot empty the specified slot; otherwise, <c>false</c>.</returns>
+	/// <returns><c>true</c> if the specified slot is empty; otherwise, <c>false</c>.</returns>
 	/// <param name="slot">Slot.</param>
 	bool IsSlotEmpty(Slot slot) {
 		// Out-of-grid slots are reported as not empty, so callers skip them both as empty and as
@@ -470,9 +470,9 @@ public class Game : SingletonBehaviour<Game> {
 	}
 
 	/// <summary>
-	/// Determines whether this instance is slot the specified slot.
+	/// Determines whether the specified slot lies in the grid.
 	/// </summary>
-	/// <returns><c>true</c> if this instance is slot the specified slot; otherwise, <c>false</c>.</returns>
+	/// <returns><c>true</c> if the specified slot is in the grid; otherwise, <c>false</c>.</returns>
 	/// <param name="slot">Slot.</param>
 	bool IsSlot(Slot slot) {
 		if (slot.x < 0 || slot.y < 0) return false;
@@ -486,7 +486,7 @@ public class Game : SingletonBehaviour<Game> {
 	/// <summary>
 	/// Kills the adjacent balls.
 	/// </summary>
-	/// <returns><c>true</c>, if adj balls was killed, <c>false</c> otherwise.</returns>
+	/// <returns><c>true</c>, if the adjacent balls were killed, <c>false</c> otherwise.</returns>
 	bool KillAdjBalls(Slot slot) {
 		List<FloatingText> floatingTexts = new List<FloatingText>();
 

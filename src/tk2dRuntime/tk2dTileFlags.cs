@@ -18,12 +18,12 @@ namespace tk2dRuntime
 /// Flags occupy bits 24 to 26 and combine freely. Example: FlipX | FlipY is 0x03000000, and adding
 /// Rot90 gives 0x07000000.
 /// </summary>
-[Flags]
 /// <summary>
 /// Bitmask that stores flags about flipping tiles
 /// The value stored in the flipbits are arranged (most significant -> least significant)
 /// xya  - where a = 0x01000000, y = 0x02000000, x = 0x04000000
 /// </summary>
+[Flags]
 public enum tk2dTileFlags {
 	/// <summary>
 	/// No flipping
